@@ -1,6 +1,6 @@
 using System;
 using Microsoft.Rms.UI.Navigation.Pos.Globals;
-using Dallerel.EltarelLoggerCore;
+using Dallerel.YasnaLoggerCore;
 using Dallerel.Models.Common;
 
 namespace Dallerel.Helper.MicrosoftHelper
@@ -11,7 +11,7 @@ namespace Dallerel.Helper.MicrosoftHelper
         {
             try
             {
-              Actions.POSContent.ShowCarDisplay.Execute(new EltarelCallBack(),id,data);
+              Actions.POSContent.ShowCarDisplay.Execute(new YasnaCallBack(),id,data);
             }
             catch (Exception ex)
             {
