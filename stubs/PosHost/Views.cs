@@ -17,7 +17,7 @@ namespace Microsoft.Rms.AddInViews.Business
 {
     public enum TransactionType { Sales, Order }
 
-    public enum PaymentMethodFormat { Cash, Card, Check, Account }
+    public enum PaymentMethodFormat { Cash, Card }
 
     public interface IPosInstance
     {
@@ -117,7 +117,7 @@ namespace Microsoft.Rms.HostViews.Business
 
 namespace Microsoft.Rms.Business.Enumerations
 {
-    public enum TransactionTypeEnum { Sales, POSOrder, POSOrderPickup, POSOrderPickupCancellation }
+    public enum TransactionTypeEnum { Sales, POSOrderPickupCancellation }
 }
 
 namespace Microsoft.Rms.AddInViews.ErrorHandling
