@@ -438,8 +438,7 @@ namespace Dallerel.Helper.MicrosoftHelper
                         shippingDue = shippingDto.First().Charge;
                     }
                     // The flags are cleared before the pane opens because the pane needs dialogs
-                    // and tender events to work; the path with no customer leaves them to the
-                    // caller.
+                    // and tender events to work.
                     SharedObjects.NoYasnaDialog = false;
                     SharedObjects.HaltTenderEvents = false;
                     ProxyHelper.ShowItemRefundItemByItemPane(recNo, customerOfReceiptByReceiptNumberDto.CustomerId, shippingDue);
@@ -453,12 +452,16 @@ namespace Dallerel.Helper.MicrosoftHelper
                     {
                         shippingDue = shippingDto.First().Charge;
                     }
+                    SharedObjects.NoYasnaDialog = false;
+                    SharedObjects.HaltTenderEvents = false;
                     ProxyHelper.ShowItemRefundItemByItemPane(recNo, 0, shippingDue);
                 }
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                YasnaMsgBox.ShowError(ex.Message);
+                LogHelper.Instance.GetSmartSession("ReceiptHelper").LogException(ex);
             }
         }
 
@@ -615,8 +618,8 @@ namespace Dallerel.Helper.MicrosoftHelper
                                 }
 
                                 // Receipt, kitchen and comment printing are switched off while the
-                                // reversal is tendered and completed, and restored after; an early
-                                // return below skips the restore.
+                                // reversal is tendered and completed, and restored after, or before
+                                // an early return below.
                                 var printerState = SharedObjects.PrinterState;
                                 var kitchenPrinterStatus = SharedObjects.KitchenPrinterStatus;
                                 var printerCommentState = SharedObjects.PrinterCommentState;
@@ -633,10 +636,10 @@ namespace Dallerel.Helper.MicrosoftHelper
                                 financialTransaction.StartTendering();
                                 foreach (var tend in tenderEntryDtos)
                                 {
-                                    // The tender is matched by a code that contains the stored
-                                    // tender code, so the first method whose code contains it is
-                                    // used.
-                                    var paymentMethod = financialTransaction.PaymentMethods.FirstOrDefault(x => x.Code.Contains(tend.TenderCode));
+                                    // The tender is matched by its own code, else by the first
+                                    // method whose code contains the stored tender code.
+                                    var paymentMethod = financialTransaction.PaymentMethods.FirstOrDefault(x => x.Code == tend.TenderCode)
+                                        ?? financialTransaction.PaymentMethods.FirstOrDefault(x => x.Code.Contains(tend.TenderCode));
                                     // Tenders with detail type 11 cannot be reversed through their
                                     // own method, so with the cashier's consent they are refunded
                                     // as cash.
@@ -646,7 +649,10 @@ namespace Dallerel.Helper.MicrosoftHelper
                                             SenaBox.Windows.Forms.VDialogResult.Yes)
                                         {
                                             // Declining leaves tendering started but not
-                                            // completed, and printing stays off.
+                                            // completed.
+                                            SharedObjects.PrinterState = printerState;
+                                            SharedObjects.KitchenPrinterStatus = kitchenPrinterStatus;
+                                            SharedObjects.PrinterCommentState = printerCommentState;
                                             return;
                                         }
 
@@ -655,6 +661,9 @@ namespace Dallerel.Helper.MicrosoftHelper
                                         if (tenderPaymentMethod == null)
                                         {
                                             YasnaMsgBox.ShowError("نحوه پرداخت نقدی در سیستم تعریف نشده است");
+                                            SharedObjects.PrinterState = printerState;
+                                            SharedObjects.KitchenPrinterStatus = kitchenPrinterStatus;
+                                            SharedObjects.PrinterCommentState = printerCommentState;
                                             return;
                                         }
 
@@ -667,7 +676,14 @@ namespace Dallerel.Helper.MicrosoftHelper
                                     }
                                     else
                                     {
-                                        // If no method matches, a null payment is added.
+                                        if (paymentMethod == null)
+                                        {
+                                            YasnaMsgBox.ShowError("نحوه پرداخت " + tend.Description + " در سیستم تعریف نشده است");
+                                            SharedObjects.PrinterState = printerState;
+                                            SharedObjects.KitchenPrinterStatus = kitchenPrinterStatus;
+                                            SharedObjects.PrinterCommentState = printerCommentState;
+                                            return;
+                                        }
                                         var payment = paymentMethod?.CreatePayment((tend.Amount + tend.RoundingError) * -1,
                                             paymentMethod.Description);
                                         financialTransaction.Payments.Add(payment);

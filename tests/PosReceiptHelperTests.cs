@@ -85,10 +85,18 @@ namespace Dallerel.Helper.Tests
         [Fact]
         public void RefundRecNoJustItems_LoadsTheCheckedLines_AndCancelLoadsNone()
         {
-            Host.SellReceipt();
+            var receipt = Host.SellReceipt();
+            receipt.CustomerId = 0;
 
-            Host.Answer(() => PosReceiptHelper.RefundRecNoJustItems(Host.SalesRecNo, false), f => DialogResult.Cancel);
+            var halted = true;
+            Host.Answer(() => PosReceiptHelper.RefundRecNoJustItems(Host.SalesRecNo, false), f =>
+            {
+                halted = SharedObjects.NoYasnaDialog || SharedObjects.HaltTenderEvents;
+                return DialogResult.Cancel;
+            });
+            Assert.False(halted);
             Assert.Empty(_pos.CurrentTransaction.SalesEntries);
+            receipt.CustomerId = 7;
 
             var listed = 0;
             var titles = Host.Answer(() => PosReceiptHelper.RefundRecNoJustItems(Host.SalesRecNo, false), f =>
@@ -132,15 +140,26 @@ namespace Dallerel.Helper.Tests
         }
 
         [Fact]
-        public void EditReceiptNumber_WhenTheCashRefundIsDeclined_LeavesTheReversalUntendered()
+        public void EditReceiptNumber_WhenTheCashRefundIsDeclined_OrATenderHasNoMethod_LeavesTheReversalUntendered()
         {
             var receipt = Host.SellReceipt();
             receipt.Tenders.Insert(0, new TenderEntryDto { TenderCode = "PC2", Amount = 300m, AdditionalDetailType = 11 });
+            SharedObjects.PrinterState = true;
 
             Host.Answer(() => PosReceiptHelper.EditReceiptNumber(Host.SalesRecNo, false), f => DialogResult.No);
 
             Assert.Empty(_pos.Journal);
             Assert.Empty(_pos.CurrentTransaction.Payments);
+            Assert.True(SharedObjects.PrinterState);
+
+            receipt.Tenders[0] = new TenderEntryDto { TenderCode = "GIFT", Amount = 300m };
+            _pos.InitializeNewTransaction();
+            var titles = Host.Answer(() => PosReceiptHelper.EditReceiptNumber(Host.SalesRecNo, false), f => DialogResult.OK);
+
+            Assert.Equal(new[] { YasnaMsgBox.ErrorTitle }, titles);
+            Assert.Empty(_pos.Journal);
+            Assert.DoesNotContain(null, _pos.CurrentTransaction.Payments);
+            Assert.True(SharedObjects.PrinterState);
         }
 
         [Fact]
