@@ -37,17 +37,17 @@ namespace Dallerel.Helper.MicrosoftHelper
         /// </summary>
         public static PosInstanceHelper FromCharge(ICharge charge)
         {
-            var salesTran = charge as ISalesCharge;
-            if (salesTran != null)
+            var salesCharge = charge as ISalesCharge;
+            if (salesCharge != null)
             {
-                return new PosInstanceHelper(salesTran.Item, salesTran.Due,
-                   salesTran.SalesRep);
+                return new PosInstanceHelper(salesCharge.Item, salesCharge.Due,
+                   salesCharge.SalesRep);
             }
-            var orderTran = charge as IOrderItemCharge;
-            if (orderTran != null)
+            var orderItemCharge = charge as IOrderItemCharge;
+            if (orderItemCharge != null)
             {
-                return new PosInstanceHelper(orderTran.Item, orderTran.Due,
-                    orderTran.SalesRep);
+                return new PosInstanceHelper(orderItemCharge.Item, orderItemCharge.Due,
+                    orderItemCharge.SalesRep);
             }
             return null;
         }
@@ -57,19 +57,19 @@ namespace Dallerel.Helper.MicrosoftHelper
         /// </summary>
         private void SetTax(bool value)
         {
-            var charge = Charge as ISalesCharge;
-            if (charge != null)
+            var salesCharge = Charge as ISalesCharge;
+            if (salesCharge != null)
             {
                 // Tax can only be re-enabled on charges that are taxable, so restoring it never
                 // taxes an exempt item.
-                charge.IsTaxEnabled = value && charge.IsTaxable;
+                salesCharge.IsTaxEnabled = value && salesCharge.IsTaxable;
             }
             else
             {
-                var salesCharge = Charge as IOrderItemCharge;
-                if (salesCharge != null)
+                var orderItemCharge = Charge as IOrderItemCharge;
+                if (orderItemCharge != null)
                 {
-                    salesCharge.IsTaxEnabled = value && salesCharge.IsTaxable;
+                    orderItemCharge.IsTaxEnabled = value && orderItemCharge.IsTaxable;
                 }
             }
         }
