@@ -172,8 +172,7 @@ namespace Dallerel.Helper.MicrosoftHelper
             // The direct cast throws when the current transaction is not a sale, unlike the soft
             // cast in FillComments.
             var tr = (ISales)SharedObjects.PosApplication.QueryInterface<IPosInstance>().CurrentTransaction;
-            var cTransaction =tr;
-           return cTransaction.PutOnHold(comments);
+            return tr.PutOnHold(comments);
 
         }
 
@@ -183,8 +182,7 @@ namespace Dallerel.Helper.MicrosoftHelper
         /// </summary>
         public static void FillComments(List<string> comments)
         {
-            var cTransaction = SharedObjects.PosApplication.QueryInterface<IPosInstance>().CurrentTransaction ;
-            var transaction = cTransaction as ISales;
+            var transaction = SharedObjects.PosApplication.QueryInterface<IPosInstance>().CurrentTransaction as ISales;
 
             if(transaction==null) return;
             foreach (var charge in transaction.Charges)
@@ -196,7 +194,7 @@ namespace Dallerel.Helper.MicrosoftHelper
                     continue;
                 }
 
-                if (!comments.Contains(iCharge.Comment.Trim())) comments.Add(com);
+                if (!comments.Contains(com)) comments.Add(com);
             }
         }
         public static void CreateNewTransaction()

@@ -684,7 +684,7 @@ namespace Dallerel.Helper.MicrosoftHelper
                                             SharedObjects.PrinterCommentState = printerCommentState;
                                             return;
                                         }
-                                        var payment = paymentMethod?.CreatePayment((tend.Amount + tend.RoundingError) * -1,
+                                        var payment = paymentMethod.CreatePayment((tend.Amount + tend.RoundingError) * -1,
                                             paymentMethod.Description);
                                         financialTransaction.Payments.Add(payment);
                                     }
@@ -738,8 +738,7 @@ namespace Dallerel.Helper.MicrosoftHelper
                                     var dpDto = dropPayOut.First();
                                     // The payout is refunded before the pane opens, so cancelling
                                     // the pane still leaves the original payout refunded.
-                                    var refundDropPayoutDto =
-                                             DropPayoutProxy
+                                    DropPayoutProxy
                                                  .RefundDropPayout(new RefundDropPayoutDto
                                                  {
                                                      RegisterId = SharedObjects.CurrentBatch
